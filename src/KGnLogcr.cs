@@ -66,6 +66,7 @@ namespace LoginBridge
             g_valueA = valueA;
             g_valueB = valueB;
             com = new ServiceWrapper<ServiceReference.ILoginServiceContract>(valueA, valueB).Channel;
+            ((System.ServiceModel.IClientChannel)com).Faulted += OnChannelFaulted;
         }
 
         #region Midas.IAppServer Members
