@@ -117,9 +117,15 @@ namespace AppServer
         {
             Call("EjecutarSQL", pDataIN);
             string sql = Text(pDataIN[0]);
-            pDataOUT = sql == "" ? new object[0] : new object[] { sql };
-            pStError = sql == "" ? "Texto SQL vacio" : "";
-            return sql == "" ? 1 : 0;
+            if (sql == "")
+            {
+                pDataOUT = new object[0];
+                pStError = "Texto SQL vacio";
+                return 1;
+            }
+            pDataOUT = new object[] { sql };
+            pStError = "";
+            return 0;
         }
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
