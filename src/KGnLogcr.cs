@@ -22,7 +22,7 @@ namespace LoginBridge
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// Replaced as a whole by Set_Appserver, so all calls after a reconnect use the new
-        /// channel; the old channel is not closed there.
+        /// channel; the old channel is aborted there.
         /// </summary>
         ServiceReference.ILoginServiceContract com;
         /// <summary>
@@ -65,6 +65,7 @@ namespace LoginBridge
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<ServiceReference.ILoginServiceContract>(valueA, valueB).Channel;
             ((System.ServiceModel.IClientChannel)com).Faulted += OnChannelFaulted;
         }
@@ -72,8 +73,8 @@ namespace LoginBridge
         #region Midas.IAppServer Members
 
         /// <summary>
-        /// On a communication failure or a timeout this signs in again and repeats the call once. A
-        /// failure of that repeat call escapes this method unwrapped.
+        /// On a communication failure or a timeout this signs in again and reports Message without
+        /// applying the delta again, since the server may already have applied it.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -90,19 +91,15 @@ namespace LoginBridge
                 // A server fault keeps only its message text, with no type-name prefix.
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException ex2)
             {
                 InicializaServer();
-                object RecsOut = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (RecsOut == null) return DBNull.Value;
-                return RecsOut;
+                throw new COMException(ex2.GetType().FullName + Message);
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex2)
             {
                 InicializaServer();
-                object RecsOut = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (RecsOut == null) return DBNull.Value;
-                return RecsOut;
+                throw new COMException(ex2.GetType().FullName + Message);
             }
             catch (Exception ex3)
             {
@@ -307,8 +304,8 @@ namespace LoginBridge
 
         /// <summary>
         /// Stores p_data_in before the cast, so a later reconnect repeats this login even if this
-        /// call fails. Transport errors return 0 with the error text instead of throwing, so
-        /// InicializaServer sees them as a result other than 1.
+        /// call fails. Transport errors return 1 with the error text instead of throwing, so
+        /// InicializaServer raises them as a failed sign-in.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -333,13 +330,13 @@ namespace LoginBridge
                 // value.
                 p_data_out = 0;
                 p_txtError = ex.Message;
-                return 0;
+                return 1;
             }
             catch (System.TimeoutException ex2)
             {
                 p_data_out = 0;
                 p_txtError = ex2.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex3)
             {
@@ -512,9 +509,8 @@ namespace LoginBridge
         }
 
         /// <summary>
-        /// On a communication failure or a timeout this signs in again and repeats the query once.
-        /// If the query changes data and the first attempt reached the server, the change can run
-        /// twice. A failure of the repeat call escapes unwrapped.
+        /// On a communication failure or a timeout this signs in again and reports Message without
+        /// repeating the query, which may already have run on the server.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -530,23 +526,15 @@ namespace LoginBridge
             {
                 throw new COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException ex2)
             {
                 InicializaServer();
-                object[] pData_in = (object[])pDataIN;
-                object[] pData_out;
-                int lret = com.EjecutarSQL(pData_in, out pData_out, out pStError);
-                pDataOUT = pData_out;
-                return lret;
+                throw new COMException(ex2.GetType().FullName + "  " + Message);
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex3)
             {
                 InicializaServer();
-                object[] pData_in = (object[])pDataIN;
-                object[] pData_out;
-                int lret = com.EjecutarSQL(pData_in, out pData_out, out pStError);
-                pDataOUT = pData_out;
-                return lret;
+                throw new COMException(ex3.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

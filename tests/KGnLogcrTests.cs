@@ -48,6 +48,40 @@ namespace KGnLogcrBD.Tests
             host = AppServerService.Host(port, "ana", password);
         }
 
+        /// <summary>
+        /// Makes call while the server drops its session as soon as it logs operation, so the call
+        /// runs on the server and its reply is lost. Asserts the caller is told so, and that the
+        /// server ran the operation once.
+        /// </summary>
+        void LoseReply(string operation, Action call)
+        {
+            var log = new ReplyCuttingLog(operation);
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try { Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(call).Message); }
+            finally { Console.SetOut(console); }
+            Assert.Single(log.ToString().Split('\n'), line => line.StartsWith(operation));
+        }
+
+        class ReplyCuttingLog : StringWriter
+        {
+            readonly string operation;
+            bool cut;
+
+            public ReplyCuttingLog(string operation)
+            {
+                this.operation = operation;
+            }
+
+            public override void WriteLine(string value)
+            {
+                base.WriteLine(value);
+                if (cut || !value.StartsWith(operation)) return;
+                cut = true;
+                OperationContext.Current.Channel.Abort();
+            }
+        }
+
         [Fact]
         public void ProgramLogin_AnswersTheServersResultAndText()
         {
@@ -147,26 +181,27 @@ namespace KGnLogcrBD.Tests
         }
 
         [Fact]
-        public void BrokenChannel_SignsInAgainAndRepeatsTheCall()
+        public void BrokenChannel_SignsInAgainAndRepeatsOnlyReads()
         {
             SignIn();
-            RestartServer("secreto");
+            LoseReply("EjecutarSQL", () => client.EjecutarSQL(new object[] { "UPDATE t" }, out dataOut, out error));
             Assert.Equal(0, client.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "SELECT 1" }, dataOut);
-            RestartServer("secreto");
             int count;
             object parameters = new object[] { "P1" }, ownerData = "O1";
+            LoseReply("AS_ApplyUpdates", () => ((Midas.IAppServer)client).AS_ApplyUpdates("dspA", "delta", -1, out count, ref ownerData));
+            RestartServer("secreto");
             Assert.Equal("dsp 2 0 SELECT 2 [P1] O1", ((Midas.IAppServer)client).AS_GetRecords("dsp", 2, out count, 0, "SELECT 2", ref parameters, ref ownerData));
             RestartServer("otra");
             Assert.Equal("Usuario o clave incorrectos", Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error)).Message);
         }
 
         [Fact]
-        public void ProgramLogin_WithTheServerGone_ReturnsZeroAndTheTransportError()
+        public void ProgramLogin_WithTheServerGone_ReturnsOneAndTheTransportError()
         {
             SignIn();
             host.Close();
-            Assert.Equal(0, client.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error));
+            Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error));
             Assert.Equal(0, dataOut);
             Assert.NotEmpty(error);
         }
