@@ -36,8 +36,8 @@ namespace LoginBridge
         /// Kept from the last Set_Appserver call so InicializaServer can rebuild the channel with
         /// the same values.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         public KGnLogcr()
         {
@@ -52,7 +52,7 @@ namespace LoginBridge
         {
             // Must run before ProgramLogin, since ProgramLogin calls through com and needs the new
             // channel.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
@@ -61,12 +61,12 @@ namespace LoginBridge
         /// Must be called before any other member; until then com is null. The two values are
         /// stored so a reconnect can rebuild the same channel.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
-            com = new ServiceWrapper<ServiceReference.ILoginServiceContract>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.ILoginServiceContract>(host, port).Channel;
             ((System.ServiceModel.IClientChannel)com).Faulted += OnChannelFaulted;
         }
 

@@ -4,16 +4,16 @@ namespace KactusDiscovery
 {
     /// <summary>
     /// Opens a WCF client channel of contract T to the application server at
-    /// net.tcp://{valueA}:{valueB}/, with a NetTcpBinding that has no security.
+    /// net.tcp://{host}:{port}/, with a NetTcpBinding that has no security.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/"));
             Channel = factory.CreateChannel();
         }
     }
